@@ -12,7 +12,7 @@ using Xunit;
 // save folder.
 public class ShopTests {
 
-	private readonly string mDir = Path.Combine (Path.GetTempPath (), "shop-test-" + Guid.NewGuid ().ToString ("N"));
+	private readonly string mDir = Path.Combine (AppContext.BaseDirectory, "saves", Guid.NewGuid ().ToString ("N"));
 	private GameObject mShop;
 
 	public ShopTests () {
