@@ -118,11 +118,11 @@ public static class ShopScene {
 		return t.FindChild (path).gameObject.activeSelf;
 	}
 
-	private static string Text (Transform t, string path) {
+	public static string Text (Transform t, string path) {
 		return t.FindChild (path).GetComponent<UILabel> ().text;
 	}
 
-	private static string Sprite (Transform t, string path) {
+	public static string Sprite (Transform t, string path) {
 		return t.FindChild (path).GetComponent<UISprite> ().spriteName;
 	}
 }

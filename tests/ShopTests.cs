@@ -40,11 +40,11 @@ public class ShopTests {
 	}
 
 	private string Label (string path) {
-		return mShop.transform.FindChild (path).GetComponent<UILabel> ().text;
+		return ShopScene.Text (mShop.transform, path);
 	}
 
 	private string Sprite (string path) {
-		return mShop.transform.FindChild (path).GetComponent<UISprite> ().spriteName;
+		return ShopScene.Sprite (mShop.transform, path);
 	}
 
 	private bool Shown (string path) {
