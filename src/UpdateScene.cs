@@ -72,7 +72,7 @@ public class UpdateScene : MonoBehaviour {
 
 		// The ability tab is the one shown first, and the star sprites above must already be reset
 		// before it lights the owned ones.
-		Onit_1 ();
+		InitAbility ();
 
 		UIEventListener.Get(mReturnBack).onClick +=Click;
 		UIEventListener.Get(mAbility).onClick += Click;
@@ -83,7 +83,7 @@ public class UpdateScene : MonoBehaviour {
 		UIEventListener.Get(mTransparentScene).onClick +=Click;
 	}
 
-	private void Onit_1(){
+	private void InitAbility(){
 		item [3].SetActive (true);
 		mSelect = 1;
 		mSpriteSelect.SetActive (false);
@@ -116,7 +116,7 @@ public class UpdateScene : MonoBehaviour {
 				OnSelect_2(i);
 		}
 	}
-	private void Onit_2(){
+	private void InitSkill(){
 		item [3].SetActive (true);
 		mSelect = 2;
 		mShow.transform.localPosition = new Vector3 (-175, 200, 0);
@@ -144,7 +144,7 @@ public class UpdateScene : MonoBehaviour {
 				OnSelect_2(i);
 		}
 	}
-	private void Onit_3(){
+	private void InitRole(){
 		mSelect = 3;
 		item [3].SetActive (true);
 		mShow.transform.localPosition = new Vector3 (-40, 200, 0);
@@ -178,7 +178,7 @@ public class UpdateScene : MonoBehaviour {
 				OnSelect_2(i);
 		}
 	}
-	private void Onit_4(){
+	private void InitProp(){
 		mSelect = 4;
 		mShow.transform.localPosition = new Vector3 (95, 200, 0);
 		mSpriteSelect.SetActive (false);
@@ -235,16 +235,16 @@ public class UpdateScene : MonoBehaviour {
 			CancelInvoke ("DisapperBuyMessage");
 		}
 		if (obj.name == "Ability") {
-			Onit_1();
+			InitAbility();
 		}
 		if (obj.name == "Skill") {
-			Onit_2();
+			InitSkill();
 		}
 		if (obj.name == "SelectRole") {
-			Onit_3();
+			InitRole();
 		}
 		if (obj.name == "Prop") {
-			Onit_4();
+			InitProp();
 		}
 		for (int i = 0; i < 4; i++) {
 			// Only on the character tab, and only for a character already owned (button hidden),
