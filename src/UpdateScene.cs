@@ -111,9 +111,9 @@ public class UpdateScene : MonoBehaviour {
 			}
 			// Four stars are the cap, so a fully upgraded ability hides its price and button.
 			if(int.Parse(selectString) == 4 )
-				OnSelect_1(i);
+				HideBuy(i);
 			else
-				OnSelect_2(i);
+				ShowBuy(i);
 		}
 	}
 	private void InitSkill(){
@@ -139,9 +139,9 @@ public class UpdateScene : MonoBehaviour {
 			string selectString = GameServer.OnCheckRole("Skill" + i);
 			item_label[i].text =  "7200";
 			if(selectString == "1")
-				OnSelect_1(i);
+				HideBuy(i);
 			else
-				OnSelect_2(i);
+				ShowBuy(i);
 		}
 	}
 	private void InitRole(){
@@ -173,9 +173,9 @@ public class UpdateScene : MonoBehaviour {
 			
 			selectString = GameServer.OnCheckRole("RoleType" + i);
 			if(selectString == "1")
-				OnSelect_1(i);
+				HideBuy(i);
 			else
-				OnSelect_2(i);
+				ShowBuy(i);
 		}
 	}
 	private void InitProp(){
@@ -206,7 +206,7 @@ public class UpdateScene : MonoBehaviour {
 				item_spriteExplain[i].text = Share.strSpriteExplain[mSelect - 1,i];
 				item_spriteName[i].spriteName = Share.strSpriteName[mSelect - 1,i];
 
-				OnSelect_2(i);
+				ShowBuy(i);
 			}
 			else{
 				// The props tab has only three items, so the fourth row is hidden; the other tabs
@@ -269,7 +269,7 @@ public class UpdateScene : MonoBehaviour {
 					// Item id runs 1..16 across tabs, four per tab: e.g. tab 2 (skills), slot 1
 					// gives 4*1+1+1 = 6.
 					GameServer.buyItem(4 * (mSelect - 1) + i + 1,1,int.Parse(item_label [i].text));
-					OnSelect(i);
+					OnBuy(i);
 				}
 				else{
 					mBuyMessage.SetActive(true);
@@ -283,7 +283,7 @@ public class UpdateScene : MonoBehaviour {
 		}
 	}
 	
-	private void OnSelect(int i){
+	private void OnBuy(int i){
 		switch(mSelect){
 		case 1:
 			// selectString is the level before this purchase, 0..3; it picks the star to light and
@@ -298,13 +298,13 @@ public class UpdateScene : MonoBehaviour {
 			// Level 3 before buying means level 4 now, the maximum, so the buy button is hidden
 			// and no star index past 3 can be reached.
 			if(selectString == 3){
-				OnSelect_1(i);
+				HideBuy(i);
 			}
 		break;
 		case 2:
 			ReadWriteData.RoleInfo["Skill" + i] = "1";
 			ReadWriteData.WriteFile("Skill" + i);
-			OnSelect_1(i);
+			HideBuy(i);
 			break;
 		case 3:
 			ReadWriteData.RoleInfo["RoleType"+ i] = "1";
@@ -314,7 +314,7 @@ public class UpdateScene : MonoBehaviour {
 			// Buying a character also makes it the default right away.
 			ReadWriteData.RoleInfo["DefaultRole"] = (i + 1).ToString();
 			ReadWriteData.WriteFile("DefaultRole");
-			OnSelect_1(i);
+			HideBuy(i);
 			break;
 		case 4:
 			ReadWriteData.RoleInfo["Prop" + i] = (int.Parse(ReadWriteData.RoleInfo["Prop" + i]) + 1).ToString();
@@ -333,11 +333,11 @@ public class UpdateScene : MonoBehaviour {
 		mTransparentScene.SetActive(false);
 	}
 
-	private void OnSelect_1(int i){
+	private void HideBuy(int i){
 		item_label [i].gameObject.transform.parent.gameObject.SetActive (false);
 		item_btn [i].SetActive (false);
 	}
-	private void OnSelect_2(int i){
+	private void ShowBuy(int i){
 		item_label [i].gameObject.transform.parent.gameObject.SetActive (true);
 		item_btn [i].SetActive (true);
 	}
