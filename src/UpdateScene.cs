@@ -102,15 +102,15 @@ public class UpdateScene : MonoBehaviour {
 			item_sprite[i].spriteName = Share.strSprite[mSelect - 1,i];
 			item_spriteName[i].spriteName = Share.strSpriteName[mSelect - 1,i];
 			
-			string selectString = GameServer.OnCheckRole("Ability" + i);
+			string level = GameServer.OnCheckRole("Ability" + i);
 			// Price grows with level: level 0 costs 1800, level 2 costs 1800*3 = 5400.
-			item_label[i].text = (1800 * (int.Parse(selectString) + 1)).ToString();
+			item_label[i].text = (1800 * (int.Parse(level) + 1)).ToString();
 			
-			for(int j = 0; j < int.Parse(selectString); j++){
+			for(int j = 0; j < int.Parse(level); j++){
 				item_level[i,j].spriteName = "xing";
 			}
 			// Four stars are the cap, so a fully upgraded ability hides its price and button.
-			if(int.Parse(selectString) == 4 )
+			if(int.Parse(level) == 4 )
 				HideBuy(i);
 			else
 				ShowBuy(i);
@@ -286,18 +286,18 @@ public class UpdateScene : MonoBehaviour {
 	private void OnBuy(int i){
 		switch(mSelect){
 		case 1:
-			// selectString is the level before this purchase, 0..3; it picks the star to light and
+			// The level before this purchase, 0..3, picks the star to light and
 			// sets the next price, e.g. from level 1 the new price is 1800*3 = 5400.
-			int selectString = int.Parse(ReadWriteData.RoleInfo["Ability" + i]);
-			ReadWriteData.RoleInfo["Ability" + i] = (selectString + 1).ToString();
-			item_label[i].text = (1800 * ( selectString + 2)).ToString();
-			item_level[i,selectString].spriteName = "xing";
+			int level = int.Parse(ReadWriteData.RoleInfo["Ability" + i]);
+			ReadWriteData.RoleInfo["Ability" + i] = (level + 1).ToString();
+			item_label[i].text = (1800 * ( level + 2)).ToString();
+			item_level[i,level].spriteName = "xing";
 			ReadWriteData.WriteFile("Ability" + i);
 			ReadWriteData.WriteFile("Money");
 
 			// Level 3 before buying means level 4 now, the maximum, so the buy button is hidden
 			// and no star index past 3 can be reached.
-			if(selectString == 3){
+			if(level == 3){
 				HideBuy(i);
 			}
 		break;
