@@ -22,8 +22,9 @@ namespace Assets.scripts.com.sellelio.pk.service {
 				if (i < 3)
 					keys.Add ("Prop" + i);
 			}
+			string folder = Application.persistentDataPath;
 			foreach (string key in keys) {
-				string path = Path.Combine (Application.persistentDataPath, key);
+				string path = Path.Combine (folder, key);
 				info[key] = File.Exists (path) ? File.ReadAllText (path).Trim () : "0";
 			}
 			return info;
